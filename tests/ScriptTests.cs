@@ -12,9 +12,10 @@ public class ScriptTests
 
     static GameObject[] Cameras(params bool[] active)
     {
-        GameObject[] cameras = active.Select((on, i) => new GameObject("Camera " + i)).ToArray();
-        for(int i = 0; i < cameras.Length; i++)
+        GameObject[] cameras = new GameObject[active.Length];
+        for(int i = 0; i < active.Length; i++)
         {
+            cameras[i] = new GameObject("Camera " + i);
             cameras[i].SetActive(active[i]);
         }
         new GameObject("Cameras").AddComponent<CameraManager>().cameras.AddRange(cameras);
