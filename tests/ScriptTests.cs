@@ -198,22 +198,16 @@ public class ScriptTests
     }
 
     [Fact]
-    public void ProbeRendersEveryFrame()
+    public void ProbeRendersEveryFrameOrOnTheTimedLoop()
     {
-        ReflectionProbe probe = Probe(true);
+        ReflectionProbe everyFrame = Probe(true);
+        ReflectionProbe timed = Probe(false);
         PlayerLoop.Frame(0.1f);
         PlayerLoop.Frame(0.1f);
-        Assert.Equal(2, probe.renderCount);
-    }
-
-    [Fact]
-    public void ProbeRendersOnTheTimedLoopWhenNotEveryFrame()
-    {
-        ReflectionProbe probe = Probe(false);
-        PlayerLoop.Frame(0.1f);
-        PlayerLoop.Frame(0.1f);
-        Assert.Equal(1, probe.renderCount);
+        Assert.Equal(2, everyFrame.renderCount);
+        Assert.Equal(1, timed.renderCount);
         PlayerLoop.Frame(0.15f);
-        Assert.Equal(2, probe.renderCount);
+        Assert.Equal(3, everyFrame.renderCount);
+        Assert.Equal(2, timed.renderCount);
     }
 }
