@@ -189,11 +189,9 @@ public class DynamicMaterial : MonoBehaviour
 
     Vector3 CalculateNormalizedPosition()
     {
-        Vector3 playerPos = player.position; 
-
         // Offsets from the min corner divided by box size, so min maps to 0 and max to 1; with the
         // defaults, x = 0 gives 0.5.
-        Vector3 normPos = playerPos - minLocation;
+        Vector3 normPos = player.position - minLocation;
         Vector3 boundsDim = maxLocation - minLocation;
 
         normPos.x = NormalizePos(normPos.x, boundsDim.x);
